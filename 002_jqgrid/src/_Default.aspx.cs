@@ -52,6 +52,7 @@ namespace jqgrid
                 DataGridView1.CustomizeColumns = cus;
                 DataGridView1.Width = 830;
                 DataGridView1.PageSize = 10;
+                DataGridView1.DataKeyNames = "CDUMsg_ID";
                 // The strings passed here name this class, the test method and the namespace.
                 DataGridView1.SetConfig("jqgrid._Default", "test", "jqgrid");
                 DataGridView1.TitleStyle = "color:\"red\",\"text-align\":\"center\"";

@@ -46,7 +46,7 @@ namespace DotNet.DT_Web.Json
 			return typeof(DataRow).IsAssignableFrom(valueType);
 		}
 
-		public override object ReadJson(JsonReader reader, Type objectType, JsonSerializer serializer)
+		public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
 		{
 			throw new NotSupportedException();
 		}
