@@ -36,7 +36,7 @@ http {
 CONF
 
 pids=()
-stop() { kill "${pids[@]}" 2>/dev/null; wait; rm -rf "$run"; }
+stop() { kill "${pids[@]}" 2>/dev/null || true; wait; rm -rf "$run"; }
 trap stop EXIT
 trap 'exit 0' INT TERM
 fastcgi-mono-server4 /applications=/:"$site" /socket=tcp:127.0.0.1:"$fcgi" & pids+=($!)
