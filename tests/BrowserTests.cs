@@ -49,12 +49,10 @@ namespace Tests
             var info = new ProcessStartInfo("/usr/bin/chromium",
                 "--headless --no-sandbox --disable-gpu --no-first-run --disable-background-networking --disable-component-update --disable-sync"
                 + " --user-data-dir=" + profile + " --virtual-time-budget=15000 --dump-dom " + site.BaseUrl + "Default.aspx")
-            { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            { UseShellExecute = false, RedirectStandardOutput = true };
             string dom;
             using (Process chromium = Process.Start(info))
             {
-                chromium.ErrorDataReceived += (s, e) => { };
-                chromium.BeginErrorReadLine();
                 dom = chromium.StandardOutput.ReadToEnd();
                 chromium.WaitForExit();
             }
