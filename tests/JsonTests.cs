@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Data;
 using DotNet.DT_Web.Json;
 using elreria;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Tests
@@ -34,6 +35,15 @@ namespace Tests
             var grid = new FlexigridObject { page = 1, total = 1 };
             grid.rows.Add(new FlexigridRow { id = "7", cell = { "7", "x" } });
             Assert.Equal("{\"page\":1,\"total\":1,\"rows\":[{\"id\":\"7\",\"cell\":[\"7\",\"x\"]}]}", JsonHelp.ToJson(grid));
+
+            // 含引号、反斜杠、换行的值仍是合法的 JSON
+            const string odd = "a\"b\\c\nd";
+            var quoted = new DataTable("list");
+            quoted.Columns.Add("name");
+            quoted.Rows.Add(odd);
+            Assert.Equal(odd, (string)JObject.Parse(JsonHelp.DataTable2Json(quoted))["list"][0]["name"]);
+            Assert.Equal(odd, (string)JObject.Parse(DT_Json.DataTableToJson("rows", quoted))["rows"][0]["name"]);
+            Assert.Equal(odd, (string)JObject.Parse(DT_Json.ObjectToJson("items", new List<CusCol> { new CusCol { Text = odd } }))["items"][0]["Text"]);
         }
 
         [Fact]

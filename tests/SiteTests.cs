@@ -96,17 +96,17 @@ namespace Tests
         }
 
         [Fact]
-        public void HandlerCallsAnyMethodAndAnswersJsonOrTheError()
+        public void HandlerCallsListedMethodsAndAnswersJsonOrTheError()
         {
             var cookies = new CookieContainer();
-            string json = site.Post("zlddDoNet.ashx?METHAD=elreria.IGetData.SetDataSet&DLL=elreria", cookies,
-                "System.String[0]", "jqgrid._Default", "System.String[1]", "test", "System.String[2]", "jqgrid");
+            string json = site.Get("zlddDoNet.ashx?METHAD=jqgrid._Default.test&DLL=jqgrid", cookies);
             Assert.Matches("^{\\s*\"Tables\": \\[\\s*{\\s*\"Rows\": \\[\\s*{\\s*\"CDUMsg_ID\": 1.0,", json);
             Assert.Equal(101, ((JArray)JObject.Parse(json)["Tables"][0]["Rows"]).Count);
 
-            string error = site.Post("zlddDoNet.ashx?METHAD=elreria.IGetData.NoSuchMethod&DLL=elreria", cookies,
-                "System.String[0]", "jqgrid._Default");
-            Assert.Equal("Object reference not set to an instance of an object", error);
+            // 没有列在 Web.config 的 zlddDoNet.AllowedMethods 中的方法不调用
+            string refused = site.Post("zlddDoNet.ashx?METHAD=elreria.IGetData.SetDataSet&DLL=elreria", cookies,
+                "System.String[0]", "jqgrid._Default", "System.String[1]", "test", "System.String[2]", "jqgrid");
+            Assert.Equal("不允许调用的方法: elreria.IGetData.SetDataSet", refused);
         }
     }
 }

@@ -43,6 +43,9 @@ namespace DataGridView
             {
                 //获得方法调用
                 string METHAD = Request["METHAD"];
+                //只调用 Web.config 的 zlddDoNet.AllowedMethods 中列出的方法(DLL:类名.方法名,逗号分隔)
+                if (Array.IndexOf(("" + System.Web.Configuration.WebConfigurationManager.AppSettings["zlddDoNet.AllowedMethods"]).Split(','), Request["DLL"] + ":" + METHAD) == -1)
+                    throw new UnauthorizedAccessException("不允许调用的方法: " + METHAD);
 
                 //获得类名
                 string classNamespace = METHAD.Substring(0, METHAD.LastIndexOf("."));
@@ -89,7 +92,7 @@ namespace DataGridView
                 object Value = method.Invoke(oAssembly, args);
 
                 //根据返回值类型输出
-                if ((Value.GetType().IsClass) && !Value.GetType().Equals(typeof(string)))
+                if (Value != null && (Value.GetType().IsClass) && !Value.GetType().Equals(typeof(string)))
                 {
                     if (Value.GetType().Equals(typeof(System.Xml.XmlDocument)))
                     {

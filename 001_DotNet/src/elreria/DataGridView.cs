@@ -182,7 +182,7 @@ namespace elreria
             for (int i = 0; i < len; i++)
             {
                 string width = coloumTs[i].Width <= 0 ? "100" : coloumTs[i].Width.ToString();
-                string visibleStr = coloumTs[i].Visible == true ? "hide:true," : "";
+                string visibleStr = coloumTs[i].Visible == false ? "hide:true," : "";
                 string sortableStr = coloumTs[i].Sortable == true ? "sortable:true," : "";
                 string alignStr = coloumTs[i].Align == null ? "align:'left'" : "align:'" + coloumTs[i].Align + "'";
                 if (i != len - 1)

@@ -33,7 +33,7 @@ namespace elreria
                 {
                     tableClone.Rows.Clear();
                     DataRow[] dr;
-                    if (table.Columns[qtype].DataType == typeof(int) || table.Columns[qtype].DataType == typeof(float) || table.Columns[qtype].DataType == typeof(double))
+                    if (table.Columns[qtype].DataType == typeof(int) || table.Columns[qtype].DataType == typeof(float) || table.Columns[qtype].DataType == typeof(double) || table.Columns[qtype].DataType == typeof(decimal) || table.Columns[qtype].DataType == typeof(long) || table.Columns[qtype].DataType == typeof(short))
                     {
                         dr = table.Select(qtype + " = " + double.Parse(query, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture));   // 精确查询
                     }
@@ -99,6 +99,9 @@ namespace elreria
 
         public DataSet SetDataSet(string NamespaceClass, string Methodname, string dllName)
         {
+            //取数方法同样须列在 Web.config 的 zlddDoNet.AllowedMethods 中
+            if (Array.IndexOf(("" + System.Web.Configuration.WebConfigurationManager.AppSettings["zlddDoNet.AllowedMethods"]).Split(','), dllName + ":" + NamespaceClass + "." + Methodname) == -1)
+                throw new UnauthorizedAccessException("不允许调用的方法: " + NamespaceClass + "." + Methodname);
             object oAssembly = CreateObjectNoCache(dllName, NamespaceClass);
             Type oType = oAssembly.GetType();
             MethodInfo oMethodInfo = oType.GetMethod(Methodname);              // MethodName
@@ -158,7 +161,7 @@ namespace elreria
         private string _headerText;     //列头
         private string _dataField;      //绑定字段
         private int _width;             //宽度
-        private bool _visible;          //是否隐藏
+        private bool _visible = true;   //是否显示
         private string _align;          //对齐方式
         private bool _sortable;         //是否排序
 
