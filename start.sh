@@ -1,9 +1,9 @@
 #!/usr/bin/env bash
-# 启动示例站点 002_jqgrid:nginx(127.0.0.1:端口) -> fastcgi-mono-server4,前台运行,结束时停掉两者。
+# 启动示例站点 jqgrid:nginx(127.0.0.1:端口) -> fastcgi-mono-server4,前台运行,结束时停掉两者。
 # 用法: ./start.sh [端口]      端口默认取环境变量 PORT,再默认 8080;FastCGI 用 FCGI_PORT(默认 端口+1)
 set -eu
 root="$(cd "$(dirname "$0")" && pwd)"
-site="$root/002_jqgrid"
+site="$root/jqgrid"
 port="${1:-${PORT:-8080}}"
 fcgi="${FCGI_PORT:-$((port + 1))}"
 
