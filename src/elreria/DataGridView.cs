@@ -18,11 +18,11 @@ namespace elreria
         {
             get
             {
-                object _allowDataPaging = ViewState["PagePostBack"];
-                if (_allowDataPaging == null)
+                object pagePostBack = ViewState["PagePostBack"];
+                if (pagePostBack == null)
                     return false;
                 else
-                    return bool.Parse(_allowDataPaging.ToString());
+                    return bool.Parse(pagePostBack.ToString());
             }
             set
             {
@@ -55,11 +55,11 @@ namespace elreria
         {
             get
             {
-                object width = ViewState["Height"];
-                if (width == null)
+                object height = ViewState["Height"];
+                if (height == null)
                     return 410; //全屏体验度最高
                 else
-                    return int.Parse(width.ToString()) - 90;
+                    return int.Parse(height.ToString()) - 90;
             }
             set
             {
@@ -176,19 +176,19 @@ namespace elreria
                 return trueImg + "尚未绑定数据源";
             }
 
-            ColumnType[] coloumTs = BoundField;     //字段属性
-            int len = coloumTs.Length;
+            ColumnType[] columnTypes = BoundField;     //字段属性
+            int len = columnTypes.Length;
 
             for (int i = 0; i < len; i++)
             {
-                string width = coloumTs[i].Width <= 0 ? "100" : coloumTs[i].Width.ToString();
-                string visibleStr = coloumTs[i].Visible == false ? "hide:true," : "";
-                string sortableStr = coloumTs[i].Sortable == true ? "sortable:true," : "";
-                string alignStr = coloumTs[i].Align == null ? "align:'left'" : "align:'" + coloumTs[i].Align + "'";
+                string width = columnTypes[i].Width <= 0 ? "100" : columnTypes[i].Width.ToString();
+                string visibleStr = columnTypes[i].Visible == false ? "hide:true," : "";
+                string sortableStr = columnTypes[i].Sortable == true ? "sortable:true," : "";
+                string alignStr = columnTypes[i].Align == null ? "align:'left'" : "align:'" + columnTypes[i].Align + "'";
                 if (i != len - 1)
-                { getTableDataJs.Append("{ display: '" + coloumTs[i].HeaderText + "', name: '" + coloumTs[i].DataField + "',width:" + width + ", " + sortableStr  + visibleStr  + alignStr + "},"); }
+                { getTableDataJs.Append("{ display: '" + columnTypes[i].HeaderText + "', name: '" + columnTypes[i].DataField + "',width:" + width + ", " + sortableStr  + visibleStr  + alignStr + "},"); }
                 else
-                { getTableDataJs.Append("{ display: '" + coloumTs[i].HeaderText + "', name: '" + coloumTs[i].DataField + "', width:" + width + "," + sortableStr + visibleStr + alignStr + "}"); }
+                { getTableDataJs.Append("{ display: '" + columnTypes[i].HeaderText + "', name: '" + columnTypes[i].DataField + "', width:" + width + "," + sortableStr + visibleStr + alignStr + "}"); }
             }
             getTableDataJs.Append("],");
 
@@ -231,7 +231,7 @@ namespace elreria
             }
 
             getTableDataJs.Append("width: " + Width);
-            getTableDataJs.Append("});");//gird结束
+            getTableDataJs.Append("});");//grid结束
 
             //如果设置表格标题的特效
             if (TitleStyle != "") getTableDataJs.Append(" $('#zlddFtitle').css({" + TitleStyle + "}); ");
@@ -356,7 +356,7 @@ Category("Customize")
             get
             {
                 object sab = ViewState["ShowAddBtn"];
-                return sab == null ? false : bool.Parse(sab.ToString()); ;
+                return sab == null ? false : bool.Parse(sab.ToString());
             }
             set
             {
@@ -372,8 +372,8 @@ Category("Customize")
         {
             get
             {
-                object sab = ViewState["ShowDeleteBtn"];
-                return sab == null ? false : bool.Parse(sab.ToString()); ;
+                object sdb = ViewState["ShowDeleteBtn"];
+                return sdb == null ? false : bool.Parse(sdb.ToString());
             }
             set
             {
