@@ -23,8 +23,7 @@ namespace DataGridView
 		{
 			try
 			{
-				object objType = Assembly.Load(AssemblyPath).CreateInstance(classNamespace);
-				return objType;
+				return Assembly.Load(AssemblyPath).CreateInstance(classNamespace);
 			}
 			catch
 			{
@@ -50,8 +49,8 @@ namespace DataGridView
                 //获得类名
                 string classNamespace = METHAD.Substring(0, METHAD.LastIndexOf("."));
                 //获得类实例
-                object oAssembly = CreateObjectNoCache(Request["DLL"], classNamespace);
-                Type oType = oAssembly.GetType();
+                object instance = CreateObjectNoCache(Request["DLL"], classNamespace);
+                Type oType = instance.GetType();
 
                 //构建参数
                 int count = Request.Form.AllKeys.Length;
@@ -89,7 +88,7 @@ namespace DataGridView
                 MethodInfo method = oType.GetMethod(METHAD.Substring(METHAD.LastIndexOf(".") + 1), types);
 
                 //运行方法
-                object Value = method.Invoke(oAssembly, args);
+                object Value = method.Invoke(instance, args);
 
                 //根据返回值类型输出
                 if (Value != null && (Value.GetType().IsClass) && !Value.GetType().Equals(typeof(string)))

@@ -24,7 +24,7 @@ namespace elreria
 
             DataSet ds = SetDataSet(NamespaceClass.ToString(), Methodname.ToString(), dllName.ToString());
 
-            DataTable table = ds.Tables[0];                 // 得到服务端 DataTablel
+            DataTable table = ds.Tables[0];                 // 得到服务端 DataTable
             DataTable tableClone = table.Copy();            // 得到服务端数据复制副本
 
             try
@@ -59,9 +59,8 @@ namespace elreria
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string s = ex.Message;
             }
 
             FlexigridObject FlexiObj = new FlexigridObject();
@@ -83,8 +82,7 @@ namespace elreria
                 Fo.cell = GetPropertyList(dr, dc);
                 FlexiObj.rows.Add(Fo);
             }
-            string json = JsonHelp.ToJson(FlexiObj);
-            return json;
+            return JsonHelp.ToJson(FlexiObj);
         }
 
         private List<string> GetPropertyList(DataRow dr, DataColumnCollection dc)
@@ -102,22 +100,18 @@ namespace elreria
             //取数方法同样须列在 Web.config 的 zlddDoNet.AllowedMethods 中
             if (Array.IndexOf(("" + System.Web.Configuration.WebConfigurationManager.AppSettings["zlddDoNet.AllowedMethods"]).Split(','), dllName + ":" + NamespaceClass + "." + Methodname) == -1)
                 throw new UnauthorizedAccessException("不允许调用的方法: " + NamespaceClass + "." + Methodname);
-            object oAssembly = CreateObjectNoCache(dllName, NamespaceClass);
-            Type oType = oAssembly.GetType();
+            object instance = CreateObjectNoCache(dllName, NamespaceClass);
+            Type oType = instance.GetType();
             MethodInfo oMethodInfo = oType.GetMethod(Methodname);              // MethodName
 
-            object ooReturnValue1 = oMethodInfo.Invoke(oAssembly, null);
-            DataSet dataset = ooReturnValue1 as DataSet;
-
-            return dataset;
+            return oMethodInfo.Invoke(instance, null) as DataSet;
         }
 
         public static object CreateObjectNoCache(string AssemblyPath, string classNamespace)
         {
             try
             {
-                object objType = Assembly.Load(AssemblyPath).CreateInstance(classNamespace);
-                return objType;
+                return Assembly.Load(AssemblyPath).CreateInstance(classNamespace);
             }
             catch
             {
