@@ -63,7 +63,7 @@ namespace elreria
             int rowend = PageIndex * PageSize;
 
             if (rowbegin >= dt.Rows.Count)
-            return newdt;               //源数据记录数小于等于要显示的首航,无数据显示
+            return newdt;               //源数据记录数小于等于要显示的首行,无数据显示
 
             if (rowend > dt.Rows.Count)
                 rowend = dt.Rows.Count;

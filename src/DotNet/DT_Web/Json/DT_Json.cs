@@ -29,7 +29,7 @@ namespace DotNet.DT_Web.Json
                     Json.Append("{");
                     for (int j = 0; j < dt.Columns.Count; j++)
                     {
-                        Json.Append("\"" + dt.Columns[j].ColumnName.ToString() + "\":\"" + System.Web.HttpUtility.JavaScriptStringEncode(dt.Rows[i][j].ToString()) + "\"");
+                        Json.Append("\"" + dt.Columns[j].ColumnName + "\":\"" + System.Web.HttpUtility.JavaScriptStringEncode(dt.Rows[i][j].ToString()) + "\"");
                         if (j < dt.Columns.Count - 1)
                         {
                             Json.Append(",");
@@ -67,7 +67,7 @@ namespace DotNet.DT_Web.Json
                     Json.Append("{");
                     for (int j = 0; j < pis.Length; j++)
                     {
-                        Json.Append("\"" + pis[j].Name.ToString() + "\":\"" + System.Web.HttpUtility.JavaScriptStringEncode(Convert.ToString(pis[j].GetValue(IL[i], null))) + "\"");
+                        Json.Append("\"" + pis[j].Name + "\":\"" + System.Web.HttpUtility.JavaScriptStringEncode(Convert.ToString(pis[j].GetValue(IL[i], null))) + "\"");
 
                         if (j < pis.Length - 1)
                         {
